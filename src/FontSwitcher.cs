@@ -1,0 +1,52 @@
+using SmartLocalization;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class FontSwitcher : MonoBehaviour
+{
+	#region Properties
+	private LocalizationManager localizationManager;
+	public List<Font> fontsForLanguages;
+	private Text text1;
+	private TextMesh text2;
+	#endregion
+	
+	#region Interface Methodes
+	public void Awake()
+	{
+		text1 = this.GetComponent<Text>();
+		text2 = this.GetComponent<TextMesh>();
+	}
+	#endregion
+	
+	#region Interface Methodes
+	private void Start()
+	{
+		LanguageManager languageManager = LanguageManager.Instance;
+		localizationManager = FindObjectOfType<LocalizationManager>();
+		// Applied right away as well, so the language that is already selected gets its font.
+		languageManager.OnChangeLanguage += UpdateFont;
+		UpdateFont(languageManager);
+	}
+	#endregion
+	
+	#region Interface Method
+	private void UpdateFont(LanguageManager languageManager)
+	{
+		// A TextMesh is preferred over a Text when both exist, and its renderer material is
+		// swapped together with the font.
+		if(text2)
+		{
+			// Needs one font for each language number, in the same order.
+			Font font = fontsForLanguages[localizationManager.GetSelectedLanguageNumber()];
+			this.text2.GetComponent<Renderer>().material = font.material;
+			this.text2.font = font;
+		}
+		else if (text1)
+		{
+			this.text1.font = fontsForLanguages[localizationManager.GetSelectedLanguageNumber()];
+		}
+	}
+	#endregion
+}
