@@ -7,7 +7,6 @@ using SmartLocalization;
 using UnityEngine.UI;
 
 using UnityEngine;
-using UnityEngine.Assertions.Comparers;
 
 public class ApplicationModel : MonoBehaviour
 {
@@ -371,7 +370,7 @@ public class ApplicationModel : MonoBehaviour
         playerProgress.UnlockSegment(stage, segment, stages[stage - 1].segments[segment - 1].keysNeededToUnlock);
 
         int achivIndex = (stage - 1) * 2 + (segment - 2);
-        UnlockAchievement((Achievements.AchievementType)((int)Achievements.AchievementType.SEGMENT_2_1 + achivIndex));
+        UnlockAchievement((Achievements.AchievementType)((int)Achievements.AchievementType.FIRST_UNLOCK_SEGMENT + achivIndex));
 		
 		SavePlayerProgress();
         SaveAchievements();
@@ -692,7 +691,7 @@ public class ApplicationModel : MonoBehaviour
             if (playerProgress.LevelComplete(currentStage, currentLevel, withKey, withoutUndoOrRestart))
             {
                 stageUnlockMessageToShow = true;
-                UnlockAchievement(Achievements.AchievementType.COMPLETE_STAGE_1 + currentStage + 1 - 1);
+                UnlockAchievement(Achievements.AchievementType.FIRST_UNLOCK_AREA + currentStage + 1 - 1);
             }
             
             if (playerProgress.GetKeysCount() > keysBefore)
@@ -718,7 +717,7 @@ public class ApplicationModel : MonoBehaviour
 
             if (levelsCompleteWithBonus == bonusStageLevels)
             {
-                UnlockAchievement(Achievements.AchievementType.CHOOSER_STAGE_1 + currentStage - 1);
+                UnlockAchievement(Achievements.AchievementType.FIRST_AREA_KEYS + currentStage - 1);
             }
 
 			if (progressNow != progressBefore)
@@ -730,7 +729,7 @@ public class ApplicationModel : MonoBehaviour
 				else if (levelsComplete == stageLevels && levelsCompleteBefore < levelsComplete)
 				{
 					stageCompleteMessageToShow = true;
-                    UnlockAchievement(Achievements.AchievementType.COMPLETE_STAGE_1_ALL + currentStage - 1);
+                    UnlockAchievement(Achievements.AchievementType.FIRST_FINISH_ALL_LEVELS + currentStage - 1);
 				}
 			}
             

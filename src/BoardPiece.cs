@@ -35,3 +35,44 @@ public enum BoardPieceType
     /// </summary>
     BoardPieceTypeCount //should ALWAYS be last
 };
+
+/// <summary>
+/// The base of every piece script. The Board sets posX, posY, parent and applicationModel when it
+/// makes the piece, and lighten with its delay each time it recomputes the light.
+/// </summary>
+public abstract class BoardPiece : MonoBehaviour
+{
+    public bool lighten;
+    public float lightenAnimationDelayTimeLeft;
+    public bool isStrikeAnimation;
+    public Board parent;
+    public int posX, posY;
+    public bool freezed;
+    public ApplicationModel applicationModel;
+
+    public abstract BoardPieceType GetBoardPieceType();
+
+    public virtual bool IsLighten()
+    {
+        return lighten;
+    }
+
+    public virtual bool IsAnimationWaiting()
+    {
+        return lightenAnimationDelayTimeLeft > 0;
+    }
+
+    public virtual void UpdateAnimationState()
+    {
+    }
+
+    public virtual void Update()
+    {
+        if (lightenAnimationDelayTimeLeft > 0)
+        {
+            lightenAnimationDelayTimeLeft -= Time.deltaTime;
+        }
+
+        UpdateAnimationState();
+    }
+}
