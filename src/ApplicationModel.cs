@@ -192,7 +192,7 @@ public class ApplicationModel : MonoBehaviour
                 int segment, nextSegment, levelNumberInSegment;
                 stages[currentStage - 1].GetSegmentAndLevelNumberInSegment(currentLevel, out segment, out levelNumberInSegment);
 			
-                if (levelNumberInSegment ==  stages[currentStage - 1].segments[segment - 1].levels.Count)
+                if (levelNumberInSegment ==  stages[currentStage - 1].segments[segment - 1].levels.Count && segment < stages[currentStage - 1].segments.Count)
                 {
                     if (playerProgress.IsSegmentUnlocked(currentStage, segment + 1))
                     {

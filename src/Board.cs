@@ -705,7 +705,8 @@ public class Board : MonoBehaviour
     {
         if (levelLock)
         {
-            lockCount += freeze ? 1 : -1;
+            // A restart clears the count, so a later unlock of an earlier lock stops at zero.
+            lockCount = Mathf.Max(0, lockCount + (freeze ? 1 : -1));
             if (freeze)
             {
                 toolbar.Freeze(true);
