@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -126,6 +127,37 @@ public static class BoardView
 			}
 		}
 		output.WriteLine("Toolbar:" + (toolbar.Length > 0 ? toolbar : " empty"));
+		string marked = Marked(board);
+		if (marked.Length > 0)
+		{
+			output.WriteLine("Marked by the tutorial:" + marked);
+		}
+	}
+
+	/// <summary>
+	/// What the tutorial's circles light (Unity draws them over the view): the cell, slot or rotator
+	/// nearest to each circle.
+	/// </summary>
+	static string Marked(Board board)
+	{
+		ScreenCircleScript circle = UnityEngine.Object.FindObjectOfType<ScreenCircleScript>();
+		if (!circle || circle.desiredEffectFactor == 0f || circle.desiredLightFactor == 0f)
+		{
+			return "";
+		}
+		Dictionary<GameObject, string> targets = board.GetComponentsInChildren<EmptyFieldScript>().ToDictionary(f => f.gameObject, f => "cell " + f.posX + " " + f.posY);
+		board.toolbar.slots.ForEach(slot => targets[slot.gameObject] = "slot " + slot.detonatorType);
+		foreach (DetonatorRotatorScript rotator in UnityEngine.Object.FindObjectsOfType<DetonatorRotatorScript>())
+		{
+			targets[rotator.gameObject] = "rotator " + rotator.direction + " of " + rotator.parent.posX + "," + rotator.parent.posY;
+		}
+		string marked = "";
+		for (int n = 0; n < circle.circlesCount; n++)
+		{
+			Vector2 position = new Vector2(circle.circlePositions[n].x, circle.circlePositions[n].y);
+			marked += " " + targets.OrderBy(t => Vector2.Distance(ScreenPoint(t.Key), position)).First().Value + ";";
+		}
+		return marked.TrimEnd(';');
 	}
 
 	static char Char(BoardPiece piece)

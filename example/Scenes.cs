@@ -49,6 +49,8 @@ public static class Scenes
 		ApplicationModel model = Build.Add<ApplicationModel>("ApplicationModel");
 		model.stagesCount = 4;
 		model.segmentsPerStage = 3;
+		// A stage has six levels: the rate-me question comes after the fourth of a stage.
+		model.RateMeAfterLevelsCount1 = 4;
 		model.stagesNames = new List<string> { "STAGE_NAME_1", "STAGE_NAME_2", "STAGE_NAME_3", "STAGE_NAME_4" };
 		model.gameMusic = new List<AudioClip> { Clip("stage1 music"), Clip("stage2 music"), Clip("stage3 music"), Clip("stage4 music") };
 		model.menuMusic = Clip("menu music");

@@ -725,6 +725,7 @@ public class ApplicationModel : MonoBehaviour
 				if (levelsCompleteWithBonus == bonusStageLevels && levelsComplete == stageLevels)
 				{
 					stageCompleteWithBonusMessageToShow = true;
+                    UnlockAchievement(Achievements.AchievementType.FIRST_FINISH_ALL_LEVELS + currentStage - 1);
 				}
 				else if (levelsComplete == stageLevels && levelsCompleteBefore < levelsComplete)
 				{

@@ -63,7 +63,6 @@ public class Board : MonoBehaviour
         applicationModel = FindObjectOfType<ApplicationModel>();
         gameCanvas = applicationModel.gameCanvas;
         gameCanvas.SetBoard(this);
-        undoManager = new UndoManager(this, toolbar);
 
         StartLevel();
     }
@@ -82,13 +81,13 @@ public class Board : MonoBehaviour
         applicationModel.StopAllSounds();
         applicationModel.ClearStageCompleteMessagesFlags();
 
-        selected = null;
+        Select(null);
         withoutUndoOrRestart = true;
         checkWin = false;
         piecesFreezed = false;
         rotatorsFreezed = false;
         lockCount = 0;
-        undoManager.Reset();
+        undoManager = new UndoManager(this, toolbar);
 
         string levelName = applicationModel.GetCurrentLevelName();
         TextAsset levelFile = (TextAsset)Resources.Load("Levels/" + levelName);
@@ -153,6 +152,11 @@ public class Board : MonoBehaviour
             {
                 tutorialRunning |= ((TutorialScript)script).GetName() == levelName;
             }
+        }
+        // A script leads its tutorial step by step, and an undo would leave it waiting for a move made.
+        if (tutorialRunning)
+        {
+            undoManager.Lock();
         }
 
         string storyKey = "STORY_" + levelName;
@@ -943,6 +947,9 @@ public class Board : MonoBehaviour
             }
         }
         KeyCounter().Hide();
+        gameCanvas.storyPanel.SetActive(false);
+        gameCanvas.audioPanel.SetActive(false);
+        applicationModel.SetSoundButtonInteractive(true);
     }
 
     /// <summary>

@@ -267,6 +267,7 @@ public class MenuCanvas : MonoBehaviour
 		{
 			BackFromLevelSelect();
 			goToStageSelectFromLevelSelect = false;
+			levelsToShow = false;
 		}
 		else
 		if (goToStageSelectFromOutro == true)
@@ -274,6 +275,7 @@ public class MenuCanvas : MonoBehaviour
 			keyCounter.Hide();
 			FindObjectOfType<MenuCamera>().StartFadeInAnimation(FadeInFromIntroOrOutroFinished);
 			goToStageSelectFromOutro = false;
+			levelsToShow = false;
 		}
 
 		else
@@ -560,6 +562,7 @@ public class MenuCanvas : MonoBehaviour
 			backFromLevelSelectButton.interactable = false;
 			applicationModel.PlaySound(segmentClickSound);
 			keyPriceText.values = new string[] { applicationModel.GetSegmentKeyPrice(applicationModel.GetCurrentStage(), segment).ToString() };
+			keyPriceText.UpdateText(SmartLocalization.LanguageManager.Instance);
 			unlockSegmentQuestion.gameObject.SetActive(true);
 			unlockSegmentQuestion.SetBool("visible", true);
 			isQuestionOnScreen = true;
@@ -569,6 +572,7 @@ public class MenuCanvas : MonoBehaviour
 			backFromLevelSelectButton.interactable = false;
 			applicationModel.PlaySound(segmentLockSound);
 			keyPriceNotEnoughtText.values = new string[] { applicationModel.GetSegmentKeyPrice(applicationModel.GetCurrentStage(), segment).ToString() };
+			keyPriceNotEnoughtText.UpdateText(SmartLocalization.LanguageManager.Instance);
 			unlockSegmentKeysNotEnought.gameObject.SetActive(true);
 			unlockSegmentKeysNotEnought.SetBool("visible", true);
 			isQuestionOnScreen = true;

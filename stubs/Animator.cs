@@ -31,8 +31,6 @@ namespace UnityEngine
         [NonSerialized] List<string> triggers = new List<string>();
         [NonSerialized] List<(AnimationEvent ev, float left)> pending = new List<(AnimationEvent, float)>();
 
-        public float speed { get; set; } = 1f;
-
         // When SetBool(parameter, value) changes the bool, or SetTrigger(parameter) is called (value true), the message
         // goes to the components of this GameObject after delay seconds of frames, with argument if not null.
         public void AddEvent(string parameter, bool value, float delay, string message, object argument = null) =>
@@ -50,7 +48,6 @@ namespace UnityEngine
             }
         }
 
-        public int GetInteger(string name) => ints.TryGetValue(name, out int v) ? v : 0;
         public void SetInteger(string name, int value) => ints[name] = value;
 
         public void SetTrigger(string name)
@@ -63,8 +60,6 @@ namespace UnityEngine
             Track();
         }
 
-        public void ResetTrigger(string name) => triggers.Remove(name);
-        public void Play(string stateName) { }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo(triggers.Count == 0);
 
         void Raise(string name, bool value)
@@ -101,7 +96,7 @@ namespace UnityEngine
             var due = new List<AnimationEvent>();
             for (int i = 0; i < pending.Count; i++)
             {
-                pending[i] = (pending[i].ev, pending[i].left - dt * speed);
+                pending[i] = (pending[i].ev, pending[i].left - dt);
                 if (pending[i].left <= 0)
                 {
                     due.Add(pending[i].ev);

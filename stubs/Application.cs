@@ -92,7 +92,6 @@ namespace UnityEngine
         public static DeviceOrientation deviceOrientation => DeviceOrientation.Unknown;
         public static bool anyKey => down.Count > 0;
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
-        public static bool GetKey(KeyCode key) => down.Contains(key);
 
         internal static void Press(KeyCode key) => next.Add(key);
 
@@ -115,7 +114,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => EngineHost.Log.WriteLine(message);
-        public static void LogWarning(object message) => EngineHost.Log.WriteLine("Warning: " + message);
         public static void LogError(object message) => EngineHost.Log.WriteLine("Error: " + message);
         public static void LogException(Exception exception) => EngineHost.Log.WriteLine("Exception: " + exception);
     }

@@ -86,7 +86,7 @@ namespace UnityEngine
                 pendingScene = null;
                 foreach (GameObject go in SceneObjects())
                 {
-                    if (go.transform.parent == null && !go.dontDestroyOnLoad)
+                    if (go.transform.parent == null)
                     {
                         DestroyNow(go);
                     }

@@ -53,7 +53,6 @@ namespace UnityEngine
     {
         Material mat;
 
-        public bool enabled { get; set; } = true;
         public string sortingLayerName { get; set; } = "Default";
         public int sortingOrder { get; set; }
         public Material material { get => mat ??= new Material(Shader.Find("Standard")); set => mat = value; }
@@ -93,12 +92,8 @@ namespace UnityEngine
         Material() { }
 
         public Shader shader { get; set; }
-        public Color color { get; set; } = Color.white;
         public void SetFloat(int id, float value) => values[id] = value;
-        public void SetFloat(string name, float value) => SetFloat(Shader.PropertyToID(name), value);
-        public float GetFloat(int id) => values.TryGetValue(id, out object v) && v is float f ? f : 0f;
         public void SetInt(int id, int value) => values[id] = (float)value;
-        public void SetColor(string name, Color value) => values[Shader.PropertyToID(name)] = value;
         public void SetTexture(string name, Texture value) => values[Shader.PropertyToID(name)] = value;
         public void SetVectorArray(int id, Vector4[] values) => this.values[id] = values.ToArray();
     }
@@ -146,16 +141,11 @@ namespace UnityEngine
         public Font font { get; set; }
     }
 
-    public class Collider : Component
-    {
-        public bool enabled { get; set; } = true;
-    }
+    public class Collider : Component { }
 
     public class BoxCollider : Collider
     {
-        public Vector3 center { get; set; }
         public Vector3 size { get; set; } = Vector3.one;
-        public Bounds bounds => new Bounds(transform.TransformPoint(center), Vector3.Scale(size, transform.lossyScale));
     }
 
     public class GUIStyleState

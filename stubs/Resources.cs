@@ -18,7 +18,6 @@ namespace UnityEngine
     public class AsyncOperation
     {
         public bool isDone => true;
-        public float progress => 1f;
     }
 
     public class ResourceRequest : AsyncOperation
@@ -79,8 +78,7 @@ namespace UnityEngine
                         foreach (string[] p in System.IO.File.ReadAllLines(File).Select(l => l.Split('\t')).Where(p => p.Length == 3))
                         {
                             string value = Uri.UnescapeDataString(p[2]);
-                            prefs[Uri.UnescapeDataString(p[1])] = p[0] == "i" ? int.Parse(value, CultureInfo.InvariantCulture)
-                                : p[0] == "f" ? float.Parse(value, CultureInfo.InvariantCulture) : (object)value;
+                            prefs[Uri.UnescapeDataString(p[1])] = p[0] == "i" ? int.Parse(value, CultureInfo.InvariantCulture) : (object)value;
                         }
                     }
                 }
@@ -97,18 +95,9 @@ namespace UnityEngine
         }
 
         public static int GetInt(string key, int defaultValue = 0) => Get(key, defaultValue);
-        public static float GetFloat(string key, float defaultValue = 0f) => Get(key, defaultValue);
         public static string GetString(string key, string defaultValue = "") => Get(key, defaultValue);
         public static void SetInt(string key, int value) => Set(key, value);
-        public static void SetFloat(string key, float value) => Set(key, value);
         public static void SetString(string key, string value) => Set(key, value);
-        public static bool HasKey(string key) => Prefs.ContainsKey(key);
-
-        public static void DeleteKey(string key)
-        {
-            Prefs.Remove(key);
-            Save();
-        }
 
         public static void DeleteAll()
         {
@@ -119,7 +108,7 @@ namespace UnityEngine
         public static void Save()
         {
             Directory.CreateDirectory(Application.persistentDataPath);
-            System.IO.File.WriteAllLines(File, Prefs.Select(p => (p.Value is int ? "i" : p.Value is float ? "f" : "s") + "\t"
+            System.IO.File.WriteAllLines(File, Prefs.Select(p => (p.Value is int ? "i" : "s") + "\t"
                 + Uri.EscapeDataString(p.Key) + "\t" + Uri.EscapeDataString(Convert.ToString(p.Value, CultureInfo.InvariantCulture))));
         }
 

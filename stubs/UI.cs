@@ -9,16 +9,14 @@ namespace UnityEngine.Events
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
 
-    // A listener added by the host (outside game code) stands for one set in the editor: it stays through
-    // RemoveAllListeners and follows Instantiate to the copy. Listeners added by game code do neither, as in Unity.
+    // A listener added by the host (outside game code) stands for one set in the editor: it follows Instantiate to
+    // the copy. Listeners added by game code do not, as in Unity.
     [Serializable]
     public abstract class UnityEventBase
     {
         [NonSerialized] List<(Delegate call, bool persistent)> calls = new List<(Delegate, bool)>();
 
         protected void Add(Delegate call) => calls.Add((call, EngineHost.gameCode == 0));
-        protected void Remove(Delegate call) => calls.RemoveAll(l => l.call.Equals(call));
-        public void RemoveAllListeners() => calls.RemoveAll(l => !l.persistent);
 
         protected void Call(Action<Delegate> invoke)
         {
@@ -50,7 +48,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) => Add(call);
-        public void RemoveListener(UnityAction call) => Remove(call);
         public void Invoke() => Call(d => ((UnityAction)d)());
     }
 
@@ -58,7 +55,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) => Add(call);
-        public void RemoveListener(UnityAction<T0> call) => Remove(call);
         public void Invoke(T0 arg0) => Call(d => ((UnityAction<T0>)d)(arg0));
     }
 }
@@ -88,13 +84,11 @@ namespace UnityEngine.UI
     {
         public string text { get; set; } = "";
         public Font font { get; set; }
-        public int fontSize { get; set; } = 14;
     }
 
     public class Image : Graphic
     {
         public Sprite sprite { get; set; }
-        public float fillAmount { get; set; } = 1f;
     }
 
     [RequireComponent(typeof(RectTransform))]
@@ -118,8 +112,6 @@ namespace UnityEngine.UI
 
         float current;
 
-        public float minValue { get; set; }
-        public float maxValue { get; set; } = 1f;
         public SliderEvent onValueChanged { get; set; } = new SliderEvent();
 
         // Setting a new value raises onValueChanged, as in Unity.
@@ -128,7 +120,7 @@ namespace UnityEngine.UI
             get => current;
             set
             {
-                float v = Mathf.Clamp(value, minValue, maxValue);
+                float v = Mathf.Clamp01(value);
                 if (v != current)
                 {
                     current = v;
