@@ -348,7 +348,8 @@ public class BoardTests
         // Only the marked field takes the arrow.
         Do("slot Arrow", "cell 1 1");
         Assert.Null(board.GetBoardPiece(0, 1, 1));
-        Do("cell 0 4", "wait 2", "tap Play", "drag slot:Arrow 0,2", "rotate 0 2 Left");
+        // Undo cannot take back a move the script has led.
+        Do("cell 0 4", "wait 2", "tap Play", "drag slot:Arrow 0,2", "tap Undo", "rotate 0 2 Left");
         Assert.Equal(Directions.Up, Detonator(0, 2).direction);
         Do("rotate 0 2 Right", "wait 1", "tap Play");
         Assert.Equal("tutorial_1_2", model.GetCurrentLevelName());
@@ -402,8 +403,14 @@ public class BoardTests
         Assert.False(Shown("RateMePanel"));
         Assert.True(Shown("SummaryPanel"));
 
-        Do("tap Restart", "tap Menu", "wait 5");
+        // Left with the story and the audio panel open, neither follows into the next level.
+        Do("tap Restart", "tap SoundButton", "tap Menu", "wait 5");
         Assert.Null(Object.FindObjectOfType<Board>());
         Assert.True(Object.FindObjectOfType<MenuCanvas>() != null);
+        Do("tap Level2", "wait 3");
+        Assert.False(Shown("StoryPanel"));
+        Assert.False(Shown("AudioPanel"));
+        Do("tap SoundButton");
+        Assert.True(Shown("AudioPanel"));
     }
 }

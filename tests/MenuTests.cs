@@ -122,4 +122,18 @@ public class MenuTests
         Assert.Equal("StateNormal", State(menuCamera));
         Assert.Null(menuCamera.GetAnimationFinishedDelegate());
     }
+
+    [Fact]
+    public void TheIntroFromMoviesReturnsToMovies_AfterAStagesFirstVisitLeftByStages()
+    {
+        StartMainMenu(out Commands commands);
+        foreach (string line in new[] { "tap Play", "tap NewGame", "wait 10", "tap Stage1", "wait 3", "tap SkipTutorial", "wait 2",
+            "tap SkipTutorial", "wait 2", "tap Play", "drag slot:arrow 0,2", "drag slot:arrow 0,0", "cell 0 0", "rotate right", "wait 2",
+            "tap Stages", "wait 5", "tap Back", "wait 3", "tap Back", "tap Extras", "tap Movies", "tap Intro", "wait 10" })
+        {
+            commands.Execute(line);
+        }
+        MenuCanvas menu = UnityEngine.Object.FindObjectOfType<MenuCanvas>();
+        Assert.True(menu.panels[(int)MenuCanvas.MenuPanels.MoviesPanel].activeSelf);
+    }
 }

@@ -55,7 +55,7 @@ public class PlayerProgressTests
         Assert.True(progress.IsStageUnlocked(2));
         Assert.True(model.IsStageUnlockMessageToShow());
         Assert.True(model.IsNextStageUnlockedAnimationToShow());
-        foreach (Type type in new[] { Type.GOOD_START, Type.FIRST_KEY, Type.UNLOCK_VILLAGE_SEGMENT_3, Type.VILLAGE_KEYS, Type.UNLOCK_GARDEN })
+        foreach (Type type in new[] { Type.GOOD_START, Type.FIRST_KEY, Type.UNLOCK_VILLAGE_SEGMENT_3, Type.VILLAGE_KEYS, Type.FINISH_ALL_LEVELS_IN_VILLAGE, Type.UNLOCK_GARDEN })
         {
             Assert.True(model.IsAchievementUnlocked(type), type.ToString());
         }
@@ -85,6 +85,25 @@ public class PlayerProgressTests
         Assert.False(model.IsStageUnlockMessageToShow());
         Assert.True(model.IsAchievementUnlocked(Type.FINISH_ALL_LEVELS_IN_TOWER));
         Assert.True(model.GetPlayerProgress().IsLastLevelComplete());
+    }
+
+    [Fact]
+    public void NextOnTheLastLevelOfTheLastSegmentStaysInIt()
+    {
+        ApplicationModel model = StartGame(Directory.CreateTempSubdirectory().FullName);
+        model.CreatePlayerProgress();
+        // Keys spared from stage 1 buy stage 2's last segment before its second one is played.
+        for (int level = 1; level <= 6; level++)
+        {
+            model.GetPlayerProgress().LevelComplete(1, level, level % 2 == 0, false);
+        }
+        model.currentStage = 2;
+        model.UnlockSegment(2, 2);
+        model.UnlockSegment(2, 3);
+        Complete(model, 5, false);
+        Complete(model, 6, true);
+        Assert.True(model.IncrementCurrentLevel());
+        Assert.Equal(5, model.currentLevel);
     }
 
     [Fact]
