@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 
 
 /// <summary>
@@ -37,16 +38,15 @@ public class AudioManager:MonoBehaviour {
 
 		try
 		{
-			// Volumes are saved with float.ToString, which uses the current culture, and read back
-			// with float.Parse.
-			soundVolume = float.Parse(PlayerPrefs.GetString("SoundVolume", soundVolume.ToString()));
+			// Volumes are saved and read back in the invariant culture, so a change of locale keeps them.
+			soundVolume = float.Parse(PlayerPrefs.GetString("SoundVolume", soundVolume.ToString(CultureInfo.InvariantCulture)), CultureInfo.InvariantCulture);
 		}
 		catch(System.Exception e)
 		{}
 		
 		try
 		{
-			musicVolume = float.Parse(PlayerPrefs.GetString("MusicVolume", musicVolume.ToString()));
+			musicVolume = float.Parse(PlayerPrefs.GetString("MusicVolume", musicVolume.ToString(CultureInfo.InvariantCulture)), CultureInfo.InvariantCulture);
 		}
 		catch(System.Exception e)
 		{}
@@ -100,14 +100,14 @@ public class AudioManager:MonoBehaviour {
 	{
 		soundVolume = value;
 		applicationModel.SetSoundVolume(value);	
-		PlayerPrefs.SetString("SoundVolume", value.ToString());
+		PlayerPrefs.SetString("SoundVolume", value.ToString(CultureInfo.InvariantCulture));
 	}
 	
 	public void SetMusicVolume(float value)
 	{
 		musicVolume = value;
 		applicationModel.SetMusicVolume(value);
-		PlayerPrefs.SetString("MusicVolume", value.ToString());
+		PlayerPrefs.SetString("MusicVolume", value.ToString(CultureInfo.InvariantCulture));
 	}
 	
 }

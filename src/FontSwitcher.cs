@@ -48,5 +48,13 @@ public class FontSwitcher : MonoBehaviour
 			this.text1.font = fontsForLanguages[localizationManager.GetSelectedLanguageNumber()];
 		}
 	}
+
+	private void OnDestroy()
+	{
+		if (LanguageManager.HasInstance)
+		{
+			LanguageManager.Instance.OnChangeLanguage -= UpdateFont;
+		}
+	}
 	#endregion
 }

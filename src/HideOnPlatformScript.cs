@@ -5,8 +5,8 @@ public class HideOnPlatformScript : MonoBehaviour {
     public HideOn hideOn = HideOn.PC;
 
     void Start () {
-        // Only HideOn.Mobile deactivates the object; the PC value keeps it active.
-        gameObject.SetActive(!(hideOn == HideOn.Mobile));
+        // Deactivates the object when the running platform is the one hideOn names.
+        gameObject.SetActive(hideOn != (Application.isMobilePlatform ? HideOn.Mobile : HideOn.PC));
     }
 
     public enum HideOn {

@@ -16,6 +16,10 @@ public class LoadingScene : MonoBehaviour {
         Application.lowMemory += OnLowMemory;
     }
 
+    void OnDestroy() {
+        Application.lowMemory -= OnLowMemory;
+    }
+
     private void OnLowMemory() {
         // Frees unreferenced assets when the OS reports low memory. The red label appears only if
         // useLowMemoryNotification is set.

@@ -42,7 +42,7 @@ public class Localization : MonoBehaviour {
             if(valueWithParameters == null) {
                 Debug.LogError("Localization key not found. Key = " + key);
             }
-            if(values != null) {
+            if(values != null && valueWithParameters != null) {
                 for(int i=0;i<values.Length;i++) {
                     // Placeholders are one-based: values ["3","10"] turn "{1} of {2}" into "3 of
                     // 10".

@@ -24,6 +24,14 @@ public class MachineWriter : MonoBehaviour {
     {
         text = value;
         typed = 0;
+        if(target1)
+        {
+            target1.text = string.Empty;
+        }
+        else if(target2)
+        {
+            target2.text = string.Empty;
+        }
     }
 
     // Update is called once per frame

@@ -326,7 +326,7 @@ public class MenuCanvas : MonoBehaviour
 
 		if (currentPanel == panels[(int)MenuPanels.AudioPanel])
 		{
-			previousPanel = (int)MenuPanels.StageSelect;
+			previousPanel = (int)MenuPanels.MoviesPanel;
 		}
 		else
 			ChangePanel(MenuPanels.MoviesPanel);

@@ -57,7 +57,7 @@ public class SegmentScript : MonoBehaviour
 			segmentOffImage.gameObject.SetActive(true);
 			padlockImage.gameObject.SetActive(true);
 			priceObject.SetActive(true);
-			textPrice.text = applicationModel.GetSegmentKeyPrice(applicationModel.GetCurrentStage(), segment).ToString();
+			textPrice.text = applicationModel.GetSegmentKeyPrice(stage, segment).ToString();
 
 			foreach (GameObject go in content)
 			{

@@ -133,11 +133,12 @@ public class Tutorial : MonoBehaviour
 
 				if (timeToCall [n] <= 0)
 				{
+					// Removed before the call, which may clear both lists or queue the next callbacks.
 					NoneParamFunctionDelegate functionToCall = delegates [n];
-					functionToCall ();
-
 					delegates.RemoveAt (n);
 					timeToCall.RemoveAt (n);
+
+					functionToCall ();
 				} else
 					n++;
 			}
@@ -208,11 +209,12 @@ public class Tutorial : MonoBehaviour
 
 	/// <summary>
 	/// Resets every Control flag to permissive, unfreezes input and drops pending callbacks. It
-	/// does nothing when tutorialObject is already inactive, so repeated calls are harmless.
+	/// does nothing when tutorialObject is already inactive and not just hidden, so repeated calls
+	/// are harmless.
 	/// </summary>
 	public void TurnOff()
 	{
-		if (!tutorialObject.activeSelf)
+		if (!tutorialObject.activeSelf && !isHiddenTutorial)
 			return;
 
 		Control.allowDetonatorClicking = true;

@@ -30,6 +30,8 @@ namespace UnityEngine
 
         public static string persistentDataPath => EngineHost.dataPath;
         public static SystemLanguage systemLanguage => SystemLanguage.English;
+        // The game is built for phones: it always takes its mobile prefabs.
+        public static bool isMobilePlatform => true;
         public static void Quit() => EngineHost.Output("Application.Quit");
         public static void OpenURL(string url) => EngineHost.Output("Application.OpenURL " + url);
         internal static void Reset() => lowMemory = null;

@@ -345,6 +345,11 @@ public class BoardTests
     public void BothStageOneTutorialsRunToTheirEnd()
     {
         Open(1, 1, null, true);
+        // A restart with the audio panel open, which hides the tutorial, starts it afresh.
+        Do("tap SoundButton", "tap Restart");
+        // A callback that restarts the tutorial leaves the lists to the restarted script.
+        Tutorial.AddDelegate(Tutorial.ResetTutorial, 0);
+        Do("wait 1");
         // Only the marked field takes the arrow.
         Do("slot Arrow", "cell 1 1");
         Assert.Null(board.GetBoardPiece(0, 1, 1));
