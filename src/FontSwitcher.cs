@@ -8,15 +8,15 @@ public class FontSwitcher : MonoBehaviour
 	#region Properties
 	private LocalizationManager localizationManager;
 	public List<Font> fontsForLanguages;
-	private Text text1;
-	private TextMesh text2;
+	private Text uiText;
+	private TextMesh textMesh;
 	#endregion
 	
 	#region Interface Methodes
 	public void Awake()
 	{
-		text1 = this.GetComponent<Text>();
-		text2 = this.GetComponent<TextMesh>();
+		uiText = this.GetComponent<Text>();
+		textMesh = this.GetComponent<TextMesh>();
 	}
 	#endregion
 	
@@ -36,16 +36,16 @@ public class FontSwitcher : MonoBehaviour
 	{
 		// A TextMesh is preferred over a Text when both exist, and its renderer material is
 		// swapped together with the font.
-		if(text2)
+		if(textMesh)
 		{
 			// Needs one font for each language number, in the same order.
 			Font font = fontsForLanguages[localizationManager.GetSelectedLanguageNumber()];
-			this.text2.GetComponent<Renderer>().material = font.material;
-			this.text2.font = font;
+			this.textMesh.GetComponent<Renderer>().material = font.material;
+			this.textMesh.font = font;
 		}
-		else if (text1)
+		else if (uiText)
 		{
-			this.text1.font = fontsForLanguages[localizationManager.GetSelectedLanguageNumber()];
+			this.uiText.font = fontsForLanguages[localizationManager.GetSelectedLanguageNumber()];
 		}
 	}
 

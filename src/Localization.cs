@@ -11,14 +11,14 @@ public class Localization : MonoBehaviour {
     public string key;
     public string[] values;
 
-    private Text text1;
-    private TextMesh text2;
-    private MachineWriter text3;
+    private Text uiText;
+    private TextMesh textMesh;
+    private MachineWriter machineWriter;
 
     public void Awake() {
-        this.text1 = GetComponent<Text>();
-        this.text2 = GetComponent<TextMesh>();
-        this.text3 = GetComponent<MachineWriter>();
+        this.uiText = GetComponent<Text>();
+        this.textMesh = GetComponent<TextMesh>();
+        this.machineWriter = GetComponent<MachineWriter>();
     }
 
     // Use this for initialization
@@ -46,19 +46,19 @@ public class Localization : MonoBehaviour {
                 for(int i=0;i<values.Length;i++) {
                     // Placeholders are one-based: values ["3","10"] turn "{1} of {2}" into "3 of
                     // 10".
-                    string value = "{" + (i+1) + "}";
-                    valueWithParameters = valueWithParameters.Replace(value, values[i]);
+                    string placeholder = "{" + (i+1) + "}";
+                    valueWithParameters = valueWithParameters.Replace(placeholder, values[i]);
                 }
             }
         }
 
         // MachineWriter wins over TextMesh, and TextMesh over Text; only one is written.
-        if(text3) {
-            text3.SetText(valueWithParameters);
-        }else if(text2) {
-            text2.text = valueWithParameters;
-        }else if (text1) {
-            text1.text = valueWithParameters;
+        if(machineWriter) {
+            machineWriter.SetText(valueWithParameters);
+        }else if(textMesh) {
+            textMesh.text = valueWithParameters;
+        }else if (uiText) {
+            uiText.text = valueWithParameters;
         }
     }
 

@@ -7,14 +7,14 @@ public class MachineWriter : MonoBehaviour {
 
     private string text;
 
-    private new Text target1;
-    private new TextMesh target2;
+    private Text uiText;
+    private TextMesh textMesh;
     private float typed;
 
     // Use this for initialization
     void Start () {
-        target1 = GetComponent<Text>();
-        target2 = GetComponent<TextMesh>();
+        uiText = GetComponent<Text>();
+        textMesh = GetComponent<TextMesh>();
 	}
 	
 	/// <summary>
@@ -24,13 +24,13 @@ public class MachineWriter : MonoBehaviour {
     {
         text = value;
         typed = 0;
-        if(target1)
+        if(uiText)
         {
-            target1.text = string.Empty;
+            uiText.text = string.Empty;
         }
-        else if(target2)
+        else if(textMesh)
         {
-            target2.text = string.Empty;
+            textMesh.text = string.Empty;
         }
     }
 
@@ -47,13 +47,13 @@ public class MachineWriter : MonoBehaviour {
             }
 
             // UI Text is preferred; otherwise a TextMesh must be present.
-            if(target1)
+            if(uiText)
             {
-                target1.text = text.Substring(0, (int)typed);
+                uiText.text = text.Substring(0, (int)typed);
             }
             else
             {
-                target2.text = text.Substring(0, (int)typed);
+                textMesh.text = text.Substring(0, (int)typed);
             }
         }
 	}

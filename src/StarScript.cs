@@ -22,9 +22,9 @@ public class StarScript : BoardPiece {
     {
         Animator anim = GetComponent<Animator>();
 
-        bool name1 = anim.GetCurrentAnimatorStateInfo(0).IsName("star");
-        bool name2 = anim.GetCurrentAnimatorStateInfo(0).IsName("key_light");
-        bool inAllowedAnimation = name1 || name2;
+        bool nameStar = anim.GetCurrentAnimatorStateInfo(0).IsName("star");
+        bool nameKeyLight = anim.GetCurrentAnimatorStateInfo(0).IsName("key_light");
+        bool inAllowedAnimation = nameStar || nameKeyLight;
         bool waiting = lightenAnimationDelayTimeLeft > 0 || !inAllowedAnimation;
 
         return waiting;

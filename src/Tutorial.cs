@@ -32,8 +32,8 @@ public class Tutorial : MonoBehaviour
 	// store initial avatar position as it overrides from animation
 	Vector3 avatarOriginalPosition;
 
-	Vector2 circlePos1;
-	Vector2 circlePos2;
+	Vector2 startCirclePos;
+	Vector2 endCirclePos;
 
 	float handAnimPhase = 0;
 	public float circleSpeed;
@@ -113,9 +113,9 @@ public class Tutorial : MonoBehaviour
 			if (handAnimPhase > 1)
 				handAnimPhase -= Mathf.Floor(handAnimPhase);
 
-			// Linear interpolation from circlePos1 to circlePos2, e.g. phase 0.25 places the hand
-			// a quarter of the way along.
-			Vector2 handPos = circlePos2 * handAnimPhase + circlePos1 * (1 - handAnimPhase);
+			// Linear interpolation from startCirclePos to endCirclePos, e.g. phase 0.25 places the
+			// hand a quarter of the way along.
+			Vector2 handPos = endCirclePos * handAnimPhase + startCirclePos * (1 - handAnimPhase);
 
 			hand.transform.position = RectTransformUtility.WorldToScreenPoint(Camera.main, handPos);
 		}
@@ -315,7 +315,7 @@ public class Tutorial : MonoBehaviour
 
 	public void SetCircleOnBoardCell(int x, int y, float lightFactor, bool drawHand)
 	{
-        // circle should be centered on a board piece, so circle position is the same as board depot
+        // circle should be centered on a board piece, so circle position is the same as the piece position
 		Vector2 boardPos = board.GetPiecePosition (x, y);
 
 		SetCircleAndCurtainsAtGamePosition (new Vector2[]{ boardPos }, lightFactor, drawHand);
@@ -333,27 +333,27 @@ public class Tutorial : MonoBehaviour
 		SetCircleAndCurtainsAtGamePosition (positions, lightFactor, drawHand);
 	}
 
-	public void SetCircleOnToolbarElement(DetonatorType n, float lightFactor, bool drawHand)
+	public void SetCircleOnToolbarElement(DetonatorType type, float lightFactor, bool drawHand)
 	{
-		Vector3 pos = toolbar.GetSlotPosition (n);
+		Vector3 pos = toolbar.GetSlotPosition (type);
 
 		// The implicit Vector3 to Vector2 conversion drops z.
 		SetCircleAndCurtainsAtGamePosition (new Vector2[]{ pos }, lightFactor, drawHand);
 	}
 
-	public void SetCircleOnToolbarElements(DetonatorType[] n, float lightFactor, bool drawHand)
+	public void SetCircleOnToolbarElements(DetonatorType[] types, float lightFactor, bool drawHand)
 	{
-		Vector2[] positions = new Vector2[n.Length];
+		Vector2[] positions = new Vector2[types.Length];
 
-		for (int m = 0; m < n.Length; m++)
-			positions [m] = toolbar.GetSlotPosition (n [m]);
+		for (int i = 0; i < types.Length; i++)
+			positions [i] = toolbar.GetSlotPosition (types [i]);
 		
 		SetCircleAndCurtainsAtGamePosition (positions, lightFactor, drawHand);
 	}
 
-	public void SetCircleOnToolbarElementCounter(DetonatorType n, float lightFactor, bool drawHand)
+	public void SetCircleOnToolbarElementCounter(DetonatorType type, float lightFactor, bool drawHand)
 	{
-		Vector3 pos = toolbar.GetSlotCounterPosition(n);
+		Vector3 pos = toolbar.GetSlotCounterPosition(type);
 
 		SetCircleAndCurtainsAtGamePosition (new Vector2[]{ pos }, lightFactor, drawHand);
 	}
@@ -380,9 +380,9 @@ public class Tutorial : MonoBehaviour
 		return null;
 	}
 
-	public Vector2 GetToolbarElementPos(DetonatorType n)
+	public Vector2 GetToolbarElementPos(DetonatorType type)
 	{
-		return toolbar.GetSlotPosition (n);
+		return toolbar.GetSlotPosition (type);
 	}
 
 	public void SetHandAnimation(Vector2 startCirclePos, Vector2 endCirclePos, float lightFactor)
@@ -391,8 +391,8 @@ public class Tutorial : MonoBehaviour
 		// Restarts the hand at startCirclePos.
 		handAnimPhase = 0;
 
-		circlePos1 = startCirclePos;
-		circlePos2 = endCirclePos;
+		this.startCirclePos = startCirclePos;
+		this.endCirclePos = endCirclePos;
 		
 		SetCircleAndCurtainsAtGamePosition (new Vector2[]{ startCirclePos, endCirclePos }, lightFactor, drawHand: true);
 
@@ -497,9 +497,9 @@ public class Tutorial : MonoBehaviour
 		Control.allowDragAndDrop = allow;
 	}
 	
-	public void AllowRotation(bool rotation)
+	public void AllowRotation(bool allow)
 	{
-		Control.allowRotation = rotation;
+		Control.allowRotation = allow;
 	}
 
 	public void SetEnableDetonatorRotators(bool enabled)

@@ -9,9 +9,9 @@ public class TutorialScript_Stage1_Level1 : TutorialScript
 	/// Applies each step's highlights and input locks. The state is assigned only after the step's
 	/// setup calls.
 	/// </summary>
-	void GoToState (States n)
+	void GoToState (States newState)
 	{
-		if (n == States.STATE_1)
+		if (newState == States.STATE_1)
 		{
 			tutorial.UnfreezeInput ();
 			tutorial.AllowDragAndDrop (false);
@@ -26,13 +26,13 @@ public class TutorialScript_Stage1_Level1 : TutorialScript
 			tutorial.SetText ("TUTORIAL_S1_L1_02");
 			tutorial.SetPlayButton (false);
         }
-		else if (n == States.STATE_2)
+		else if (newState == States.STATE_2)
 		{
 			tutorial.SetCircleOnBoardCell (0, 4, 1, true);
 			tutorial.SetText ("TUTORIAL_S1_L1_03");
 			tutorial.AllowDetonatorClicking (false);
         }
-		else if (n == States.STATE_3)
+		else if (newState == States.STATE_3)
 		{
 			// The next step shows after 1.5 s. Input stays frozen and the dim layer is off until
 			// then, and only the play button shown by State3 leads to STATE_4.
@@ -43,7 +43,7 @@ public class TutorialScript_Stage1_Level1 : TutorialScript
 			tutorial.TurnOnCounters ();
 			tutorial.SetAvatar (false);
 		}
-		else if (n == States.STATE_4)
+		else if (newState == States.STATE_4)
 		{
 			tutorial.UnfreezeInput ();
 			tutorial.FreezeBoard ();
@@ -61,13 +61,13 @@ public class TutorialScript_Stage1_Level1 : TutorialScript
 			// The hand moves in a loop from the arrow detonator slot to cell (0, 2).
 			tutorial.SetHandAnimation (tutorial.GetToolbarElementPos (DetonatorType.ArrowDetonator), tutorial.GetBoardCellPos (0, 2), 1);
 		}
-		else if (n == States.STATE_5)
+		else if (newState == States.STATE_5)
 		{
 			tutorial.FreezeInput ();
 			tutorial.SetText ("Z_text_010");
 			tutorial.SetPlayButton (true);
 		}
-		else if (n == States.STATE_6)
+		else if (newState == States.STATE_6)
 		{
 			tutorial.UnfreezeInput ();
 			tutorial.SetPlayButton (false);
@@ -81,7 +81,7 @@ public class TutorialScript_Stage1_Level1 : TutorialScript
 			
 			tutorial.SetCircleOnArrowOnTheBoardCell (0, 2, Directions.Right, 1, drawHand: true);
 		}
-		else if (n == States.STATE_7)
+		else if (newState == States.STATE_7)
 		{
 			tutorial.AllowDetonatorClicking(true);
 
@@ -89,7 +89,7 @@ public class TutorialScript_Stage1_Level1 : TutorialScript
 			tutorial.SetAvatar (false);
             tutorial.TurnOnCounters();
 		}
-        else if (n == States.STATE_8)
+        else if (newState == States.STATE_8)
         {
 			tutorial.TurnOffCounters ();
 			tutorial.SetAvatar (true);
@@ -97,8 +97,8 @@ public class TutorialScript_Stage1_Level1 : TutorialScript
 			tutorial.SetText ("TUTORIAL_S1_L2_04");
         }
 
-		Debug.Log("Tutorial. New State = " + n);
-		state = n;
+		Debug.Log("Tutorial. New State = " + newState);
+		state = newState;
 	}
 
 	public void State3()

@@ -5,9 +5,9 @@ public class TutorialScript_Stage1_Level2 : TutorialScript
 	enum States {STATE_1, STATE_2, STATE_3, STATE_4};
 	States state;
 
-	void GoToState (States n)
+	void GoToState (States newState)
 	{
-		if (n == States.STATE_1)
+		if (newState == States.STATE_1)
 		{
 			tutorial.AllowDragAndDrop (false);
 			tutorial.AllowToolbarClicking (false);
@@ -21,7 +21,7 @@ public class TutorialScript_Stage1_Level2 : TutorialScript
 			
 			tutorial.SetText ("TUTORIAL_S1_L4_01");
         }
-		else if (n == States.STATE_2)
+		else if (newState == States.STATE_2)
 		{
 			tutorial.SetEnableDetonatorRotators (true);
 			
@@ -37,11 +37,11 @@ public class TutorialScript_Stage1_Level2 : TutorialScript
 			tutorial.SetCircleOnArrowOnTheBoardCell (4, 1, Directions.Left, 1, drawHand: true);
 			tutorial.LockDetonatorRotators (true);
 		}
-		else if (n == States.STATE_3)
+		else if (newState == States.STATE_3)
 		{
 			tutorial.TurnOffCurtains ();	
 		}
-		else if (n == States.STATE_4)
+		else if (newState == States.STATE_4)
 		{
 			tutorial.FreezeInput ();
 			tutorial.SetAvatar (false);
@@ -50,8 +50,8 @@ public class TutorialScript_Stage1_Level2 : TutorialScript
             tutorial.AddDelegate(State4, 1);
         }
 
-        Debug.Log("Tutorial. New State = " + n);
-		state = n;
+        Debug.Log("Tutorial. New State = " + newState);
+		state = newState;
 	}
 
 	public void State4()
