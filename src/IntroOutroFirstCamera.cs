@@ -20,9 +20,9 @@ public class IntroOutroFirstCamera : MonoBehaviour {
         // Scales through tan so the horizontal view stays as at 16:9. At 21:9, 60° becomes about
         // 47.5°.
         float radfovVertical = 2.0f * Mathf.Atan(Mathf.Tan(radfovY * 0.5f) * cinemaAspectMultiplier);
-        float fovHorizontalInDegrees = Mathf.Rad2Deg * radfovVertical;
-        camera.fieldOfView = fovHorizontalInDegrees;
-        lastFov = fovHorizontalInDegrees;
+        float fovVerticalInDegrees = Mathf.Rad2Deg * radfovVertical;
+        camera.fieldOfView = fovVerticalInDegrees;
+        lastFov = fovVerticalInDegrees;
     }
 
     public void LateUpdate() {

@@ -167,16 +167,16 @@ public class MenuCanvas : MonoBehaviour
 	/// Called from Update with the pending panel, or directly. Stage numbers are 1-based, so stage
 	/// 1 maps to stagePanels[0].
 	/// </summary>
-	public void StartPanel(int nextPanel)
+	public void StartPanel(int panel)
 	{
 		// Only the current stage's map is kept active while level select is shown.
 		if (currentPanel == panels[(int)MenuPanels.LevelSelect])
 			stagePanels[applicationModel.currentStage - 1].SetActive(false);
 
-		if (nextPanel == (int)MenuPanels.LevelSelect)
+		if (panel == (int)MenuPanels.LevelSelect)
 			stagePanels[applicationModel.currentStage-1].SetActive(true);
 
-		if (nextPanel == (int)MenuPanels.AudioPanel)
+		if (panel == (int)MenuPanels.AudioPanel)
 		{
 			applicationModel.SetSoundButtonVisible(false);
 		}
@@ -186,7 +186,7 @@ public class MenuCanvas : MonoBehaviour
 			currentPanel.SetActive(false);
 		}
 
-		currentPanel = panels[nextPanel];
+		currentPanel = panels[panel];
 		currentPanel.SetActive(true);
 
 		if (currentPanel != panels[(int)MenuPanels.StartScreenPanel])
@@ -204,7 +204,7 @@ public class MenuCanvas : MonoBehaviour
 			}
 		}
 
-		if (nextPanel == (int)MenuPanels.NewGamePanel)
+		if (panel == (int)MenuPanels.NewGamePanel)
 		{
 			// Continue needs saved progress.
 			if (applicationModel.GetPlayerProgress() == null)
@@ -217,7 +217,7 @@ public class MenuCanvas : MonoBehaviour
 			}
 		}
 		else
-		if (nextPanel == (int)MenuPanels.MoviesPanel)
+		if (panel == (int)MenuPanels.MoviesPanel)
 		{
 			PlayerProgress playerProgress = applicationModel.GetPlayerProgress();
 
@@ -231,17 +231,17 @@ public class MenuCanvas : MonoBehaviour
 			}
 		}
 		else
-		if (nextPanel == (int)MenuPanels.StageSelect)
+		if (panel == (int)MenuPanels.StageSelect)
 		{
 			UpdateStagesPanel();
 		}
 		else
-		if (nextPanel == (int)MenuPanels.LevelSelect)
+		if (panel == (int)MenuPanels.LevelSelect)
 		{
 			UpdateLevelsAndSegmentsPanel();
 		}
 		else
-		if (nextPanel == (int)MenuPanels.AchievmentsPanel)
+		if (panel == (int)MenuPanels.AchievmentsPanel)
 		{
 			UpdateAchievementsPanel();
 		}

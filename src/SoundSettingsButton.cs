@@ -10,11 +10,11 @@ public class SoundSettingsButton : MonoBehaviour
 
 	public bool isMusicButton;
 
-	AudioManager audioSettings;
+	AudioManager audioManager;
 	
 	public void Start ()
 	{
-		audioSettings = FindObjectOfType<AudioManager>();
+		audioManager = FindObjectOfType<AudioManager>();
 	}
 	
 	public void ButtonClicked()
@@ -23,19 +23,19 @@ public class SoundSettingsButton : MonoBehaviour
 		{
 			// The new state is the inverse of what AudioManager reports, so the button always
 			// mirrors the stored setting.
-			bool enabled = !audioSettings.IsMusicEnabled();
+			bool musicEnabled = !audioManager.IsMusicEnabled();
 
-			audioSettings.MusicSetEnable(enabled);
+			audioManager.MusicSetEnable(musicEnabled);
 
-			SetSoundOn(enabled);
+			SetSoundOn(musicEnabled);
 		}
 		else
 		{
-			bool enabled = !audioSettings.IsSoundEnabled();
+			bool soundEnabled = !audioManager.IsSoundEnabled();
 
-			audioSettings.SoundSetEnable(enabled);
+			audioManager.SoundSetEnable(soundEnabled);
 
-			SetSoundOn(enabled);
+			SetSoundOn(soundEnabled);
 		}
 	}
 	

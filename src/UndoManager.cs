@@ -71,10 +71,10 @@ public class UndoManager {
         }else if(move.moveType == BoardMove.BoardMoveType.MOVE_TOOLBAR_TO_BOARD_REPLACE) {
             // The piece now on the field is lifted into the toolbar first, and then the piece from
             // the slot goes back onto that field.
-            DetonatorScript originalDetonator = board.RetrieveDetonator(move.toX, move.toY);
+            DetonatorScript placedDetonator = board.RetrieveDetonator(move.toX, move.toY);
             DetonatorScript replacedDetontor = toolbar.RetrieveDetonator(move.toSlot, false);
             BoardPiece field = board.GetBoardPiece(1, move.toX, move.toY);
-            toolbar.AddDetonator(originalDetonator, false, false);
+            toolbar.AddDetonator(placedDetonator, false, false);
             board.EmptyFieldClicked((EmptyFieldScript) field, replacedDetontor);
             if(replacedDetontor.GetDetonatorType() == DetonatorType.ArrowDetonator || replacedDetontor.GetDetonatorType() == DetonatorType.MirrorArrowDetonator) {
                 replacedDetontor.SetDirection(move.toDirection);
