@@ -112,7 +112,7 @@ public class ApplicationModel : MonoBehaviour
 	
 	
 	public float MinScreenDiagonalSizeInTablet = 7f; //screen size in inches
-	public float GetScreenDiameterSize()
+	public float GetScreenDiagonalSize()
 	{
         float dpi = Screen.dpi;
         if (dpi <= 0)
@@ -120,15 +120,15 @@ public class ApplicationModel : MonoBehaviour
             dpi = 160f;
         }
 		
-        float x = ((float)Screen.width) / dpi;
-        float y = ((float)Screen.height) / dpi;
-		float screenDiameterSize = Mathf.Sqrt(x*x + y*y);
-		return screenDiameterSize;
+        float x = Screen.width / dpi;
+        float y = Screen.height / dpi;
+		float screenDiagonalSize = Mathf.Sqrt(x*x + y*y);
+		return screenDiagonalSize;
 	}
 	
 	public bool IsSmallScreenDevice()
 	{
-		return GetScreenDiameterSize() < MinScreenDiagonalSizeInTablet;
+		return GetScreenDiagonalSize() < MinScreenDiagonalSizeInTablet;
 	}
     
 	public int GetCurrentStage()
@@ -1030,7 +1030,7 @@ public class ApplicationModel : MonoBehaviour
             log = "Start loading game";
 			StartLoadingMenu();
         
-			// Load xml level configs
+			// Load tutorial name lists
 			log = "Loading xml level configs";
 			for (int i = 0; i < stagesCount; i ++)
 			{
@@ -1121,7 +1121,7 @@ public class ApplicationModel : MonoBehaviour
 		}
 #endregion
         
-        string ex = string.Empty;
+        string log = string.Empty;
         try
         {
             if (isMenuDeloading)
@@ -1131,7 +1131,7 @@ public class ApplicationModel : MonoBehaviour
                     isMenuDeloading = false;
                     unloader = null;
                     System.GC.Collect();
-					ex = "start loading game";
+					log = "start loading game";
                     StartLoadingGame();
                 }
             }
@@ -1142,7 +1142,7 @@ public class ApplicationModel : MonoBehaviour
                     isGameDeloading = false;
                     unloader = null;
                     System.GC.Collect();
-					ex = "start loading menu";
+					log = "start loading menu";
                     StartLoadingMenu();
                 }
             }
@@ -1150,28 +1150,28 @@ public class ApplicationModel : MonoBehaviour
             {
                 if (loadedResource.isDone)
                 {
-					ex = "creating game";
+					log = "creating game";
                     game = Instantiate(loadedResource.asset, Vector3.zero, Quaternion.identity) as GameObject;
                     game.SetActive(true);
                     CreateGame();
                     loadingScreen.SetActive(false);
                     loadedResource = null;
                     isGameLoading = false;
-					ex = string.Empty;
+					log = string.Empty;
                 }
             }
             else if (isMenuLoading)
             {
                 if (loadedResource.isDone)
                 {
-					ex = "creating menu";
+					log = "creating menu";
                     menuObject = Instantiate(loadedResource.asset, Vector2.zero, Quaternion.identity) as GameObject;
                     menuObject.SetActive(true);
                     CreateMenu();
                     loadingScreen.SetActive(false);
                     loadedResource = null;
                     isMenuLoading = false;
-					ex = string.Empty;
+					log = string.Empty;
                 }
             }
             else if (killingGame && board.IsLevelDestroyed() && musicFade == 1f && !fadingGameForOutro)
@@ -1252,7 +1252,7 @@ public class ApplicationModel : MonoBehaviour
         }
         catch (Exception e)
         {
-            Debug.LogError(ex + "\nex: " + e.Message);
+            Debug.LogError(log + "\nex: " + e.Message);
         }
     }
     
@@ -1397,10 +1397,10 @@ public class ApplicationModel : MonoBehaviour
 	
 	public void SetSoundButtonInteractive(bool interactive)
 	{
-		Component[] com = soundButton.GetComponentsInChildren(typeof(Button));
-		foreach (Button b in com)
+		Component[] buttons = soundButton.GetComponentsInChildren(typeof(Button));
+		foreach (Button button in buttons)
 		{
-			b.interactable = interactive;
+			button.interactable = interactive;
 		}
 	}
 	
@@ -1613,8 +1613,7 @@ public class ApplicationModel : MonoBehaviour
         musicState = MusicState.MUSIC_FADE_IN;
 
 
-        IntroOutroCamera iac = intro.GetComponentInChildren<IntroOutroCamera>();
-        iac.SetState(IntroOutroCamera.CameraState.StateNormal);
+        intro.GetComponentInChildren<IntroOutroCamera>().SetState(IntroOutroCamera.CameraState.StateNormal);
 	}
 
     private void LoadOutro()
@@ -1774,7 +1773,6 @@ public class ApplicationModel : MonoBehaviour
             {
                 using (FileStream fs = new FileStream(path, FileMode.Open))
                 {
-                    BinaryReader binaryReader = new BinaryReader(fs);
                     BinaryFormatter binaryFormatter = new BinaryFormatter();
                     playerProgress = (PlayerProgress)binaryFormatter.Deserialize(fs);
                     FixSaveVersion();
@@ -1838,7 +1836,6 @@ public class ApplicationModel : MonoBehaviour
             {
                 using (FileStream fs = new FileStream(path, FileMode.Open))
                 {
-                    BinaryReader binaryReader = new BinaryReader(fs);
                     BinaryFormatter binaryFormatter = new BinaryFormatter();
                     achievements = (Achievements)binaryFormatter.Deserialize(fs);
                 }

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Says whether a piece sits in a board cell or in the toolbar. Only the board rule above forbids
+/// Says whether a piece sits in a board cell or in the toolbar. Only the board rule below forbids
 /// stacking two pieces of the same type.
 /// </summary>
 public enum BoardPieceHolderType

@@ -12,9 +12,9 @@ public class GooglePlayAchievements: AchievementsOnlineService {
 
     public void SynchronizeAchievements(Achievements achievements) {
         if (Social.localUser.authenticated) {
-            // Casts 0..24 to AchievementType, so the enum must have 25 values numbered from zero.
-            // Adding a type needs this bound and the switch below changed together.
-            for(int i=0;i<25;++i) {
+            // Casts each index below ACHIEVEMENTS_COUNT to AchievementType; a new type also needs a
+            // case in the switch below.
+            for(int i=0;i<(int)Achievements.AchievementType.ACHIEVEMENTS_COUNT;++i) {
                 if(achievements.IsAchievementUnlocked((Achievements.AchievementType)i)) {
                     // Only unlocked achievements are sent. A locked one is never reported, so
                     // nothing is reset online.

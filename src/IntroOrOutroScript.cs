@@ -21,9 +21,8 @@ public class IntroOrOutroScript : MonoBehaviour {
     }
 
     public void PlayVoice(string key) {
-        SmartLocalization.LanguageManager lm = SmartLocalization.LanguageManager.Instance;
         // The voice clip is chosen by key for the current language.
-        AudioClip voice = lm.GetAudioClip(key);
+        AudioClip voice = SmartLocalization.LanguageManager.Instance.GetAudioClip(key);
         applicationModel.PlayVoice(voice);
     }
 
